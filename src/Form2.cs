@@ -170,7 +170,7 @@ namespace TBrowse
             // Port 587 with EnableSsl means the connection starts plain and is upgraded to TLS
             // before any credentials are sent.
             Client.Port = 587;
-            Client.Host = "smtp.gmail.com";
+            Client.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"];
             Client.EnableSsl = true;
             Mail = new System.Net.Mail.MailMessage();
             Mail.From = new System.Net.Mail.MailAddress("support@mailhost.example");
