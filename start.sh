@@ -1,6 +1,7 @@
 #!/bin/bash
-# Starts the program on $DISPLAY with stubs/smtp_server.py, started with the code's account,
-# standing in for the mail server: a copy of the build has SmtpHost pointed at localhost.
+# Starts the program on $DISPLAY with stubs/smtp_server.py, started with the code's user and
+# SmtpPassword setting, standing in for the mail server: a copy of the build has SmtpHost
+# pointed at localhost.
 set -e
 cd "$(dirname "$0")"
 dotnet build src

@@ -49,7 +49,7 @@ namespace TBrowse.Tests
         [Fact]
         public void SendReportMailsTheTextAndSaysMailSent()
         {
-            var maildir = SendReport("YOUR_PASSWORD", "first line\r\nsecond line");
+            var maildir = SendReport("report-test-password", "first line\r\nsecond line");
             var mail = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(maildir, "new"))));
             Assert.Contains("\nFrom: support@mailhost.example\n", mail);
             Assert.Contains("\nTo: support@mailhost.example\n", mail);
