@@ -178,9 +178,22 @@ namespace TBrowse
             Mail.Subject = "TBrowser Support";
             // The text goes as typed; an empty box sends an empty body.
             Mail.Body = TextBox1.Text;
-            Client.Send(Mail);
-            // This message is reached only after Send returns; if Send throws, it is never shown.
-            Interaction.MsgBox("Mail Sent", MsgBoxStyle.OkOnly);
+            try
+            {
+                Client.Send(Mail);
+                // This message is reached only after Send returns; if Send throws, it is never shown.
+                Interaction.MsgBox("Mail Sent", MsgBoxStyle.OkOnly);
+            }
+            catch (System.Net.Mail.SmtpException ex)
+            {
+                // A failed send is shown instead, and the text stays in the box to send again.
+                Interaction.MsgBox(ex.Message, MsgBoxStyle.Critical);
+            }
+            finally
+            {
+                Mail.Dispose();
+                Client.Dispose();
+            }
         }
     }
 }

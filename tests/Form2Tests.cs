@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Mail;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -59,10 +58,10 @@ namespace TBrowse.Tests
         }
 
         [Fact]
-        public void RefusedLoginThrowsAndShowsNoBox()
+        public void RefusedLoginShowsTheErrorInsteadOfMailSent()
         {
-            Assert.Throws<SmtpException>(() => SendReport("another", "text"));
-            Assert.Null(Box);
+            SendReport("another", "text");
+            Assert.Contains("535", (string)Box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Box));
         }
     }
 }
