@@ -8,7 +8,8 @@ dotnet build src
 run=$(mktemp -d)
 cp src/bin/Debug/net48/* "$run"
 sed -i 's|"SmtpHost" value="[^"]*"|"SmtpHost" value="localhost"|' "$run/TBrowse.exe.config"
-/usr/bin/python3 stubs/smtp_server.py support@mailhost.example YOUR_PASSWORD "$PWD/mail" &
+password=$(sed -n 's|.*"SmtpPassword" value="\([^"]*\)".*|\1|p' "$run/TBrowse.exe.config")
+/usr/bin/python3 stubs/smtp_server.py support@mailhost.example "$password" "$PWD/mail" &
 trap "kill $!" EXIT
 echo "Reports sent land in $PWD/mail/new"
 mono "$run/TBrowse.exe"
