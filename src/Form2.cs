@@ -165,7 +165,6 @@ namespace TBrowse
         {
             var Client = new System.Net.Mail.SmtpClient();
             System.Net.Mail.MailMessage Mail;
-            Mail = new System.Net.Mail.MailMessage();
             Client.Credentials = new System.Net.NetworkCredential("support@mailhost.example", System.Configuration.ConfigurationManager.AppSettings["SmtpPassword"]);
             // Port 587 with EnableSsl means the connection starts plain and is upgraded to TLS
             // before any credentials are sent.
