@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
@@ -75,16 +74,14 @@ namespace TBrowse
         [global::System.Diagnostics.DebuggerNonUserCode()]
         private static void __ENCAddToList(object value)
         {
-            var List = __ENCList;
-            lock (List)
+            lock (__ENCList)
             {
                 // The sweep runs only when the next Add would grow the list, so dead entries are
                 // purged occasionally rather than on every form created.
                 if (__ENCList.Count == __ENCList.Capacity)
                 {
                     int Index = 0;
-                    var loopTo = __ENCList.Count - 1;
-                    for (int i = 0; i <= loopTo; i++)
+                    for (int i = 0; i < __ENCList.Count; i++)
                     {
                         global::System.WeakReference Weak = __ENCList[i];
                         if (Weak.IsAlive)
@@ -105,7 +102,7 @@ namespace TBrowse
                     __ENCList.Capacity = __ENCList.Count;
                 }
                 // A weak reference keeps this list from holding closed forms in memory.
-                __ENCList.Add(new global::System.WeakReference(RuntimeHelpers.GetObjectValue(value)));
+                __ENCList.Add(new global::System.WeakReference(value));
             }
         }
 
