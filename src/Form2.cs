@@ -142,18 +142,17 @@ namespace TBrowse
             {
                 // The same method is used for detach and attach, so the removal matches the
                 // earlier subscription.
-                EventHandler value_EventHandler = Button1_Click;
                 if (_Button1 != null)
                 {
                     // Unhooking the old button keeps a replaced button from still raising this
                     // handler, and stops the handler from being attached twice.
-                    _Button1.Click -= value_EventHandler;
+                    _Button1.Click -= Button1_Click;
                 }
 
                 _Button1 = value;
                 if (_Button1 != null)
                 {
-                    _Button1.Click += value_EventHandler;
+                    _Button1.Click += Button1_Click;
                 }
             }
         }
