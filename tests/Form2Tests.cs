@@ -10,6 +10,7 @@ namespace TBrowse.Tests
     public class Form2Tests
     {
         static Form Box;
+        static string BoxText => (string)Box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Box);
 
         // Starts the stand-in mail server with the code's user and this password, then types the
         // text into Form2 and clicks Send Report; a timer notes and closes the box that appears.
@@ -54,14 +55,14 @@ namespace TBrowse.Tests
             Assert.Contains("\nTo: support@mailhost.example\n", mail);
             Assert.Contains("\nSubject: TBrowser Support\n", mail);
             Assert.EndsWith("\n\nfirst line\nsecond line\n", mail);
-            Assert.Equal("Mail Sent", Box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Box));
+            Assert.Equal("Mail Sent", BoxText);
         }
 
         [Fact]
         public void RefusedLoginShowsTheErrorInsteadOfMailSent()
         {
             SendReport("another", "text");
-            Assert.Contains("535", (string)Box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Box));
+            Assert.Contains("535", BoxText);
         }
     }
 }
